@@ -23,13 +23,16 @@ public class Book : MonoBehaviour
 
     void OnSightAccepted()
     {
+        SoundManager.Instance.Play(SoundManager.Instance.AcceptSound);
     }
 
     void OnSightExit()
     {
+        SoundManager.Instance.Play(SoundManager.Instance.ExitSound);
     }
 
     void OnSightEnter()
     {
+        SoundManager.Instance.Play(SoundManager.Instance.EnterSound);
     }
 }

@@ -25,6 +25,9 @@ public class BookDataManager : MonoBehaviour
     }
 
     public ImageQuality BookImageQuality;
+
+    // Pattern 2 in place of pattern 1
+    public bool LoadFromLocalBookdata;
     
     [NonSerialized] public List<string> Bookspines = new List<string>();
     [NonSerialized] public List<XmlNode> BookdataList = new List<XmlNode>();
@@ -42,7 +45,9 @@ public class BookDataManager : MonoBehaviour
         _instance = this;
 
 		// Pattern 1: Amazon Top Sellers
-        StartCoroutine(AWSManager.Initialize(OnAWSInitializeComplete));
+        if (!LoadFromLocalBookdata) StartCoroutine(AWSManager.Initialize(OnAWSInitializeComplete));
+        // Pattern 2: the PNGs in the Bookdata folder
+        else StartCoroutine(LoadTexturesFromLocal());
     }
 
     void OnAWSInitializeComplete()
@@ -63,7 +68,7 @@ public class BookDataManager : MonoBehaviour
     IEnumerator LoadTexturesFromLocal()
     {
         // Only the top folder is read, and textures are added in file-listing order.
-        Bookspines.AddRange(Directory.GetFiles(Application.dataPath + "\\Bookdata", "*.png", SearchOption.TopDirectoryOnly));
+        Bookspines.AddRange(Directory.GetFiles(Application.dataPath + "/Bookdata", "*.png", SearchOption.TopDirectoryOnly));
 
         foreach (string path in Bookspines)
         {

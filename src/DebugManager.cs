@@ -15,6 +15,7 @@ public class DebugManager : MonoBehaviour
     void Awake()
     {
         _instance = this;
+        Application.logMessageReceived += (condition, stackTrace, type) => ConsoleLog.text += condition + "\n";
     }
 
     void Update()

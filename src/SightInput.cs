@@ -35,13 +35,14 @@ public class SightInput : MonoBehaviour
                 hitInfo.collider.gameObject.SendMessage("OnSightEnter", SendMessageOptions.DontRequireReceiver);
                 currentTarget = hitInfo.collider.gameObject;
 
-                currentSightAcceptTime = Time.realtimeSinceStartup + AcceptDelay;
+                currentSightAcceptTime = Time.realtimeSinceStartup + AcceptDelay / 1000;
                 currentTargetAccepted = false;
             }
         }
         else
         {
             if(currentTarget != null) currentTarget.SendMessage("OnSightExit", SendMessageOptions.DontRequireReceiver);
+            currentTarget = null;
         }
     }
 }
