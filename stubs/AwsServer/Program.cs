@@ -31,7 +31,7 @@ public static class AwsServer
         string text = $"GET\n{request.Host}\n/onca/xml\n" +
             string.Join("&", parameters.Where(p => p != signature).OrderBy(p => p.Split('=')[0], StringComparer.Ordinal));
         byte[] hash = HMACSHA256.HashData(Encoding.ASCII.GetBytes(secretKey), Encoding.ASCII.GetBytes(text));
-        if (Uri.UnescapeDataString(signature.Substring(10)) != Convert.ToBase64String(hash)) return Error(403, "SignatureDoesNotMatch");
+        if (Uri.UnescapeDataString(signature.Substring("Signature=".Length)) != Convert.ToBase64String(hash)) return Error(403, "SignatureDoesNotMatch");
 
         IQueryCollection query = request.Query;
         XElement[] books = XElement.Load(folder + "catalog.xml").Elements().ToArray();
