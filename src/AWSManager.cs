@@ -54,14 +54,13 @@ public static class AWSManager
     {
         Dictionary<string, string> dictionaryValues = new Dictionary<string, string>();
         dictionaryValues.Add("[AWSAccessKeyId]", Uri.EscapeDataString(accessKey));
-        // The timestamp is taken once and reused for every retry and for the item lookup.
-        dictionaryValues.Add("[Timestamp]", Uri.EscapeDataString(DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ss.fffZ")));
         WWW www;
 
         // Retries once a second with no limit; the coroutine only moves on after a request
         // succeeds.
         do
         {
+            dictionaryValues["[Timestamp]"] = Uri.EscapeDataString(DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ss.fffZ"));
             www = new WWW(GetRequestURL(requestBookTopSellersParameters, dictionaryValues));
             yield return www;
 
@@ -97,6 +96,7 @@ public static class AWSManager
         
         do
         {
+            dictionaryValues["[Timestamp]"] = Uri.EscapeDataString(DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ss.fffZ"));
             www = new WWW(GetRequestURL(requestBookDataParameters, dictionaryValues));
             yield return www;
 
